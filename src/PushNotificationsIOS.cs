@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+
+
+
+/// <summary>
+/// Empty subclass; all behaviour comes from the Pushwoosh base.
+/// </summary>
+public class PushNotificationsIOS : Pushwoosh {
+	
+
+}
