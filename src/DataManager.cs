@@ -32,12 +32,11 @@ public class DataManager : MonoBehaviour {
 
 	void Start()
 	{
+		Load();
 		GameManager.instance.SetNotification();
 		Application.targetFrameRate = 60;
 		
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
-		
-		Load();
 	}
 	public void Save()
 	{
@@ -87,4 +86,8 @@ public class DataManager : MonoBehaviour {
 		saveInfo.strFacebookID = string.Empty;
 		saveInfo.strFacebookName = string.Empty;
 	}
+}
+
+public enum LANGUAGE
+{
 }

@@ -384,3 +384,16 @@ public class N002ReelControl: MonoBehaviour {
 		return bAniEnd;
 	}
 }
+
+public enum REEL_ICON_ID
+{
+	I_WHITE = 0,
+	I_A1 = 1,
+	I_WILD_RESPIN = 7,
+	I_WILD_ALLRESPIN = 8
+}
+
+public enum REEL_ICON_ANI
+{
+	WIN = 1
+}

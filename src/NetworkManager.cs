@@ -47,6 +47,7 @@ public class NetworkManager : MonoBehaviour {
 	string WWWURL = "http://slot.example:9001/";
 	[HideInInspector]
 	public string strFacebookPictureLink = "https://graph.facebook.com/{USER_ID}/picture";
+	public string strClientConfigURL = "https://slots-config.example/client/client_config.json";
 	private WWWForm wForm;
 	private WWWForm wForm2;
 	private int iBet;
@@ -119,7 +120,7 @@ public class NetworkManager : MonoBehaviour {
 			break;
 			
 		case NET_STATE.NS_CLIENT_CONFIG:
-			StartCoroutine( NetStartCoroutine("https://slots-config.example/client/client_config.json", NET_STATE.NS_CLIENT_CONFIG_RES) );
+			StartCoroutine( NetStartCoroutine(strClientConfigURL, NET_STATE.NS_CLIENT_CONFIG_RES) );
 			netState = NET_STATE.NS_ING;
 			break;
 			
@@ -263,6 +264,7 @@ public class NetworkManager : MonoBehaviour {
 			GameManager.instance.SetCashShop();
 			hotdeal0.Init();
 			hotdeal1.Init();
+			hotdeal2.Init();
 
 			list.RemoveAt(0);
 			netState = NET_STATE.NS_NONE;
@@ -714,7 +716,7 @@ public class NetworkManager : MonoBehaviour {
 		list.Insert(0, NET_STATE.NS_CASH_SHOP_BUY_GAMESERVER_REQ);
 		wForm = GetWWWForm();
 		wForm.AddField("sid", cashShopProduct.sid);
-		if( cashShopProduct.type.Equals("eSTHOTDEALOFF"))
+		if( cashShopProduct.type.Equals("eST_HOTDEAL_OFF"))
 			wForm.AddField("price", cashShopProduct.hotdeal_price);
 		else
 			wForm.AddField("price", cashShopProduct.price);
@@ -740,7 +742,7 @@ public class NetworkManager : MonoBehaviour {
 		list.Insert(0, NET_STATE.NS_CASH_SHOP_BUY_GAMESERVER_REQ);
 		wForm = GetWWWForm();
 		wForm.AddField("sid", cashShopProduct.sid);
-		if( cashShopProduct.type.Equals("eSTHOTDEALOFF"))
+		if( cashShopProduct.type.Equals("eST_HOTDEAL_OFF"))
 			wForm.AddField("price", cashShopProduct.hotdeal_price);
 		else
 			wForm.AddField("price", cashShopProduct.price);

@@ -136,7 +136,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     /// <param name="name">Name.</param>
     /// <param name="index">Index.</param>
-    public void  SoundPlayBGM(string name,int index)
+    public void  SoundPlayBGM(string name,int index = 0)
 	{
 		if( DataManager.Instance.saveInfo.bBGM )
 		{
@@ -252,4 +252,9 @@ public class SoundManager : MonoBehaviour
 		if( DataManager.Instance.saveInfo.bVib )
 			Handheld.Vibrate();
 	}
+}
+
+public enum SOUND
+{
+	BGM, SE
 }
