@@ -163,6 +163,8 @@ public static class Scene
 		gm.txtJackpotName = T(gm.goJackpotPopup, "txtJackpotName");
 		gm.txtJackpotPoint = T(gm.goJackpotPopup, "txtJackpotPoint");
 
+		Ui.Add<EffectManager>("EffectManager", gmo); // over the reels: game and effects share the controller's origin
+
 		// Bonus popup: the script sits on the parent of GameManager.goBonus
 		Popup_BonusRewards bonus = Ui.Add<Popup_BonusRewards>("Popup_BonusRewards", root);
 		GameObject bo = bonus.goBonusPopup = gm.goBonus = Popup(bonus.gameObject, "goBonus");
@@ -230,8 +232,6 @@ public static class Scene
 		pm.textButtonNO = T(pm.goButtonNO, "Text");
 		pm.goButtonOK = B(po, "cbButtonOk", pm.cbButtonOk);
 		pm.textButtonOK = T(pm.goButtonOK, "Text");
-
-		Ui.Add<EffectManager>("EffectManager", root);
 
 		// Screen fit, debug log
 		UISizeManager ui = Ui.Add<UISizeManager>("UISizeManager", root);
