@@ -37,7 +37,7 @@ namespace UnityEngine
 							};
 							result = "PurchaseInfo(type:inapp):" + info.ToString(Newtonsoft.Json.Formatting.None);
 						}
-						Host.Later(() => { GameObject g = GameObject.Find("AndroidManager"); if (g != null) g.SendMessage("onIabPurchaseFinished", result); });
+						Host.Later(() => { GameObject g = Host.Lookup("AndroidManager", out _); if (g != null) g.SendMessage("onIabPurchaseFinished", result); });
 						return;
 					}
 				case "messageBox": Console.WriteLine("Toast: " + args[0]); return;

@@ -123,8 +123,6 @@ namespace UnityEngine
 		public static void SetLongPress(GameObject go, Action action) { longPress[go] = action; }
 		static string Hold(GameObject g, string name)
 		{
-			Button b = g.GetComponent<Button>();
-			if (b != null && !b.interactable) return "button " + name + " is not interactable";
 			if (!longPress.TryGetValue(g, out Action a)) return "no long press on " + name;
 			var e = Pointer();
 			Handle<IPointerDownHandler>(g, (h, p) => h.OnPointerDown(p), e);
@@ -137,7 +135,6 @@ namespace UnityEngine
 		{
 			Vector3 start = new Vector3(ScreenWidth / 2f, ScreenHeight / 2f, 0);
 			Input.mousePosition = start;
-			Input.mouseHeld = true;
 			var e = Pointer();
 			Handle<IPointerDownHandler>(g, (h, p) => h.OnPointerDown(p), e);
 			Step();
@@ -154,7 +151,6 @@ namespace UnityEngine
 			}
 			Handle<IEndDragHandler>(g, (h, p) => h.OnEndDrag(p), e);
 			Handle<IPointerUpHandler>(g, (h, p) => h.OnPointerUp(p), e);
-			Input.mouseHeld = false;
 			Step();
 			return "";
 		}
@@ -212,7 +208,6 @@ namespace UnityEngine
 			lock (later) later.Clear();
 			Input.keys.Clear();
 			Input.mousePosition = Vector3.zero;
-			Input.mouseHeld = false;
 			Time.time = 0; Time.deltaTime = 0; Time.frameCount = 0;
 			Quit = false;
 			AndroidActivityStandIn.Reset();

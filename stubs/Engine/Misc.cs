@@ -16,7 +16,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
 	}
 
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 		public static string GetString(string key, string defaultValue = "") { return Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { Data[key] = value; Save(); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
 	}
 
 	public static class Resources
@@ -95,9 +93,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
-		internal static bool mouseHeld;
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static Vector3 mousePosition { get; internal set; }
 	}
 

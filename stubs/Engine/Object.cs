@@ -20,17 +20,9 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !Dead(o); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public static Object Instantiate(Object original) { return Scene.Clone(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Scene.Clone(original);
-			Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-			t.position = position;
-			return o;
-		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Scene.Clone(original); }
 		public static void Destroy(Object obj) { Scene.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Scene.QueueDestroy(obj, t); }
-		public static void DontDestroyOnLoad(Object target) { }
 		public static Object FindObjectOfType(Type type) { return Scene.FindOfType(type); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)Scene.FindOfType(typeof(T)); }
 	}
@@ -41,8 +33,6 @@ namespace UnityEngine
 		[NoCopy] internal bool asset;
 		internal bool selfActive = true;
 		[NoCopy] internal Transform tr;
-		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -81,11 +71,8 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { foreach (Component c in comps) if (!c.destroyed && c is T x) return x; return default(T); }
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (!c.destroyed && c is T x) l.Add(x); return l.ToArray(); }
-		public T GetComponentInChildren<T>() { return tr.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return tr.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { Scene.Send(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { Scene.Send(this, methodName, value, true); }
-		public static GameObject Find(string name) { return Host.Lookup(name, out _); }
 	}
 
 	public class Component : Object
@@ -95,17 +82,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default(T); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<T> l = new List<T>();
-			foreach (GameObject g in Scene.Tree(go)) if (includeInactive || g.activeInHierarchy) l.AddRange(g.GetComponents<T>());
-			return l.ToArray();
-		}
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
@@ -136,15 +115,7 @@ namespace UnityEngine
 			var m = Scene.Method(GetType(), methodName, value != null);
 			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new[] { value } : null));
 		}
-		public void StopCoroutine(string methodName) { Scene.coroutines.RemoveAll(c => c.owner == this && c.method == methodName); }
-		public void StopCoroutine(Coroutine routine) { Scene.coroutines.Remove(routine); }
-		public void StopAllCoroutines() { Scene.coroutines.RemoveAll(c => c.owner == this); }
-		public void Invoke(string methodName, float time) { Scene.invokes.Add(new Scene.Timer { owner = this, method = methodName, due = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scene.invokes.Add(new Scene.Timer { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { Scene.invokes.RemoveAll(t => t.owner == this); }
-		public void CancelInvoke(string methodName) { Scene.invokes.RemoveAll(t => t.owner == this && t.method == methodName); }
-		public bool IsInvoking(string methodName) { return Scene.invokes.Exists(t => t.owner == this && t.method == methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		public void Invoke(string methodName, float time) { Scene.invokes.Add(new Scene.Timer { owner = this, method = methodName, due = Time.time + time }); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -153,11 +124,8 @@ namespace UnityEngine
 		[NoCopy] internal List<Transform> kids = new List<Transform>();
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Transform parent { get { return parentT; } set { SetParent(value); } }
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(kids).GetEnumerator(); }
@@ -185,12 +153,8 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string n) { return Find(n); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.kids.IndexOf(this); }
-		public void SetSiblingIndex(int i) { if (parentT == null) return; parentT.kids.Remove(this); parentT.kids.Insert(Math.Min(i, parentT.kids.Count), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public Vector3 lossyScale { get { Vector3 s = parentT == null ? Vector3.one : parentT.lossyScale; return Vector3.Scale(s, localScale); } }
+		public void SetAsFirstSibling() { if (parentT == null) return; parentT.kids.Remove(this); parentT.kids.Insert(0, this); }
+		internal Vector3 lossyScale { get { Vector3 s = parentT == null ? Vector3.one : parentT.lossyScale; return Vector3.Scale(s, localScale); } }
 		public Vector3 position
 		{
 			get { return parentT == null ? localPosition : parentT.position + Vector3.Scale(parentT.lossyScale, localPosition); }
@@ -201,24 +165,18 @@ namespace UnityEngine
 				localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 			}
 		}
-		public void Translate(Vector3 v) { localPosition += v; }
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
 	public class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string method;
-		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+				internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal float until;
 		internal bool done;

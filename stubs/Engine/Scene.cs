@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class Scene
 	{
-		internal class Timer { public MonoBehaviour owner; public string method; public float due, repeat; }
+		internal class Timer { public MonoBehaviour owner; public string method; public float due; }
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Timer> invokes = new List<Timer>();
@@ -46,7 +46,7 @@ namespace UnityEngine
 		internal static void Send(GameObject g, string name, object arg, bool hasArg)
 		{
 			bool found = false;
-			foreach (Component c in g.comps.ToArray())
+			if (g.activeInHierarchy) foreach (Component c in g.comps.ToArray())
 			{
 				if (c.destroyed || !(c is MonoBehaviour)) continue;
 				MethodInfo m = Method(c.GetType(), name, -1);
@@ -182,8 +182,8 @@ namespace UnityEngine
 			foreach (Timer t in invokes.ToArray())
 			{
 				if (t.due > Time.time + 1e-4f || !invokes.Contains(t)) continue;
-				if (t.repeat > 0) t.due += t.repeat; else invokes.Remove(t);
-				if (t.owner.destroyed) { invokes.Remove(t); continue; }
+				invokes.Remove(t);
+				if (t.owner.destroyed) continue;
 				MethodInfo m = Method(t.owner.GetType(), t.method, 0);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
 				else Run(() => m.Invoke(t.owner, null));
@@ -210,7 +210,7 @@ namespace UnityEngine
 		}
 		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			GameObject d = new GameObject(s.name) { asset = true, selfActive = s.selfActive, tag = s.tag, layer = s.layer };
+			GameObject d = new GameObject(s.name) { asset = true, selfActive = s.selfActive };
 			map[s] = d;
 			foreach (Component c in s.comps)
 			{
@@ -270,7 +270,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.tr.parent == null) Run(() => DestroyNow(g));
+			for (int i = 0; i < 5 && objects.Count > 0; i++)
+				foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.tr.parent == null) Run(() => DestroyNow(g));
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
 		}
 	}

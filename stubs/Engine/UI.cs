@@ -115,14 +115,12 @@ namespace UnityEngine.UI
 	public class Slider : Selectable
 	{
 		float m_Value;
-		public float minValue = 0, maxValue = 1;
-		public float value { get { return m_Value; } set { m_Value = Math.Clamp(value, minValue, maxValue); } }
+		public float value { get { return m_Value; } set { m_Value = Math.Clamp(value, 0f, 1f); } }
 	}
 
 	public class GridLayoutGroup : UIBehaviour
 	{
 		public Vector2 cellSize = new Vector2(100, 100);
-		public Vector2 spacing;
 	}
 
 	public struct UIVertex

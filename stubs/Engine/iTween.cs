@@ -22,6 +22,9 @@ public class iTween : MonoBehaviour
 	static float F(Hashtable h, string key, float dflt) { return h.Contains(key) ? System.Convert.ToSingle(h[key]) : dflt; }
 	static void Launch(GameObject target, Hashtable h, bool shake)
 	{
+		// A new shake replaces one still running on the object, which first puts it back.
+		if (shake) foreach (iTween old in target.GetComponents<iTween>())
+				if (old.shake && old.enabled) { if (old.running) old.Pos = old.start; old.enabled = false; Destroy(old); }
 		iTween t = target.AddComponent<iTween>();
 		t.shake = shake;
 		t.amount = new Vector3(F(h, "x", 0), F(h, "y", 0), F(h, "z", 0));
