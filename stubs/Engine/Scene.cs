@@ -243,7 +243,7 @@ namespace UnityEngine
 			if (t.IsValueType || v is string) return v;
 			if (v is UnityEngine.Events.UnityEventBase ev) return ev.CloneFor(x => map.TryGetValue(x, out object y) ? y : x);
 			if (depth > 7) return Keep;
-			if (v is Array a)
+			if (v is Array a && a.Rank == 1)
 			{
 				Array n = Array.CreateInstance(t.GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++) { object x = Map(a.GetValue(i), map, depth + 1); if (x != Keep) n.SetValue(x, i); }
@@ -255,6 +255,7 @@ namespace UnityEngine
 				foreach (object e in (IList)v) { object x = Map(e, map, depth + 1); n.Add(x == Keep ? null : x); }
 				return n;
 			}
+			if (v is Array) return Keep; // the engine does not serialize multidimensional arrays
 			// Plain [Serializable] classes of the game or the engine are copied by value, as the engine serializes them;
 			// other references (dictionaries, delegates, ...) keep what the new instance's constructor made.
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System"))
