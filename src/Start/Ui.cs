@@ -34,7 +34,7 @@ public static class Ui
 
 	public static Button Button(string name, GameObject parent, UnityEngine.Events.UnityAction onClick = null)
 	{
-		GameObject go = Image(name, parent).gameObject;
+		GameObject go = Add<Image>(name, parent).gameObject;
 		go.AddComponent<Animator>();
 		Button b = go.AddComponent<Button>();
 		if(onClick != null) b.onClick.AddListener(onClick);
