@@ -24,7 +24,7 @@ public static class Scene
 		GameObject root = G(null, "Canvas", false);
 
 		Ui.Add<DataManager>("DataManager", root);
-		AndroidManager am = Ui.Add<AndroidManager>("AndroidManager", root);
+		Ui.Add<AndroidManager>("AndroidManager", root);
 		Ui.Add<Pushwoosh>("PushNotifications", root);
 		Ui.Add<iOSManager>("iOSManager", root);
 		SoundManager sm = Ui.Add<SoundManager>("SoundManager", root);
