@@ -127,12 +127,7 @@ namespace ServerStandIn
 				{
 					case "eCREATE_USER":
 						res["is_create"] = u == null;
-						if (u == null)
-						{
-							u = users[uid] = new User { Uid = uid, Nic = f["nic"] ?? "guest", Created = now, Login = now, Credit = settings.Credit + (uid.StartsWith("FB:") ? FacebookBonus : 0) };
-							foreach (string k in InfoKeys) if (f[k] != null) u.Info[k] = f[k];
-							u.Info["_id"] = (++nextId).ToString();
-						}
+						if (u == null) u = Create(uid, f, now);
 						break;
 					case "eADMIN_delete_user":
 						res["deleted"] = users.Remove(uid);
@@ -162,7 +157,8 @@ namespace ServerStandIn
 						if (u == null) break;
 						return Collect(u, cmd, f["si"], now);
 					case "eSEND_FRIENDS":
-						if (u == null) break;
+						// The client sends a new Facebook user's friends before it creates that user.
+						if (u == null) u = Create(uid, f, now);
 						u.Friends = (f["friends"] ?? "").Split(new[] { "FB:" }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim(':')).Where(x => x.Length > 0).Distinct().ToArray();
 						break;
 					case "eFRENDS_INVITE_BONUS":
@@ -191,6 +187,14 @@ namespace ServerStandIn
 				res["tbl_user"] = UserJson(u, now);
 				return res;
 			}
+		}
+
+		User Create(string uid, NameValueCollection f, DateTime now)
+		{
+			User u = users[uid] = new User { Uid = uid, Nic = f["nic"] ?? "guest", Created = now, Login = now, Credit = settings.Credit + (uid.StartsWith("FB:") ? FacebookBonus : 0) };
+			foreach (string k in InfoKeys) if (f[k] != null) u.Info[k] = f[k];
+			u.Info["_id"] = (++nextId).ToString();
+			return u;
 		}
 
 		static JObject Error(JObject res, string error) { res["error"] = error; return res; }
