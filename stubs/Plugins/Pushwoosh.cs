@@ -47,5 +47,5 @@ public class Pushwoosh : MonoBehaviour
 		Host.Later(() => { PushToken = token; if (OnRegisteredForPushNotifications != null) OnRegisteredForPushNotifications(token); });
 	}
 
-	public void UnregisterForPushNotifications() { PushToken = null; }
+	public void UnregisterForPushNotifications() { Host.Later(() => PushToken = null); }
 }
