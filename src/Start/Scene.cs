@@ -29,6 +29,7 @@ public static class Scene
 		Ui.Add<iOSManager>("iOSManager", root);
 		SoundManager sm = Ui.Add<SoundManager>("SoundManager", root);
 		sm.asBGM = Sources(sm.gameObject, 2);
+		foreach(AudioSource a in sm.asBGM) a.loop = true; // background music loops
 		sm.asSE = Sources(sm.gameObject, 12);
 		SocketManager sock = Ui.Add<SocketManager>("SocketManager", root);
 		sock.socket = sock.gameObject.AddComponent<SocketIO.SocketIOComponent>();
