@@ -178,7 +178,7 @@ namespace ServerStandIn
 						if (item == null) return Error(res, "[unknown item]");
 						u.Credit += long.Parse((string)item["credit"]);
 						u.Purchased = true;
-						res["server_msg"] = "Thank you for your purchase: " + (string)item["credit"] + " credits added.";
+						res["server_msg"] = "Thank you for your purchase ($" + f["price"] + "): " + (string)item["credit"] + " credits added.";
 						break;
 					default:
 						return null;
