@@ -7,7 +7,6 @@ public static class Ui
 	public static GameObject Go(string name, GameObject parent = null, bool active = true)
 	{
 		GameObject go = new GameObject(name);
-		if(go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
 		if(parent != null) go.transform.SetParent(parent.transform, false);
 		if(!active) go.SetActive(false);
 		return go;
