@@ -109,11 +109,10 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Scene.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			var m = Scene.Method(GetType(), methodName, value != null);
-			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new[] { value } : null));
+			var m = Scene.Method(GetType(), methodName, 0);
+			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 		public void Invoke(string methodName, float time) { Scene.invokes.Add(new Scene.Timer { owner = this, method = methodName, due = Time.time + time }); }
 	}
@@ -173,15 +172,11 @@ namespace UnityEngine
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 	}
 
-	public class Coroutine : YieldInstruction
+	public class Coroutine
 	{
 		internal MonoBehaviour owner;
-				internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal object wait;
-		internal float until;
 		internal bool done;
 	}
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

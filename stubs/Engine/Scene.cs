@@ -17,7 +17,6 @@ namespace UnityEngine
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		// Finds an instance method by name (any access, base classes too); args: -1 = 0 or 1 parameter, else exact count.
-		internal static MethodInfo Method(Type type, string name, bool withArg) { return Method(type, name, withArg ? 1 : 0); }
 		internal static MethodInfo Method(Type type, string name, int args)
 		{
 			var key = (type, name, args);
@@ -103,8 +102,7 @@ namespace UnityEngine
 		{
 			if (routine == null) return null;
 			if (!owner.go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!"); return null; }
-			Coroutine co = new Coroutine { owner = owner };
-			co.stack.Push(routine);
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(co);
 			Advance(co);
 			return co;
@@ -113,22 +111,12 @@ namespace UnityEngine
 		{
 			if (co.done || co.owner.destroyed) { co.done = true; return; }
 			if (co.wait is WWW w && !w.isDone) return;
-			if (co.wait is WaitForSeconds && Time.time < co.until) return;
-			if (co.wait is Coroutine c && !c.done) return;
 			co.wait = null;
-			while (true)
-			{
-				IEnumerator e = co.stack.Peek();
-				bool more = false;
-				try { more = e.MoveNext(); }
-				catch (Exception x) { Report(x); co.done = true; return; }
-				if (!more) { co.stack.Pop(); if (co.stack.Count == 0) { co.done = true; return; } continue; }
-				object cur = e.Current;
-				if (cur is IEnumerator ie) { co.stack.Push(ie); continue; }
-				co.wait = cur;
-				if (cur is WaitForSeconds s) co.until = Time.time + s.seconds;
-				return;
-			}
+			bool more = false;
+			try { more = co.routine.MoveNext(); }
+			catch (Exception x) { Report(x); co.done = true; return; }
+			if (!more) { co.done = true; return; }
+			co.wait = co.routine.Current;
 		}
 
 		internal static void QueueDestroy(Object o, float t) { if (!Object.Dead(o)) doomed.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
