@@ -47,7 +47,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		internal readonly string className;
 		internal AndroidJavaObject(string className, bool _) { this.className = className; }
@@ -56,7 +56,6 @@ namespace UnityEngine
 			if (className == "activity") AndroidActivityStandIn.Call(methodName, args);
 			else throw new Exception("java.lang.NoSuchMethodError: no method with name='" + methodName + "' in " + className);
 		}
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

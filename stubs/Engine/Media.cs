@@ -23,7 +23,6 @@ namespace UnityEngine
 		// A blank clip (no curves, nothing to render) plays for this long.
 		public const float BlankLength = 0.5f;
 		List<AnimationState> states = new List<AnimationState>();
-		public AnimationClip clip;
 
 		public AnimationState this[string name]
 		{
@@ -35,7 +34,6 @@ namespace UnityEngine
 			if (s == null) states.Add(s = new AnimationState { name = newName });
 			s.length = clip != null ? clip.length : BlankLength;
 		}
-		public bool Play() { return Play(clip != null ? clip.name : states.Count > 0 ? states[0].name : "default"); }
 		public bool Play(string animation)
 		{
 			if (this[animation] == null) AddClip(null, animation);
@@ -56,11 +54,8 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		public string stateName { get; private set; }
-		public void Play(string stateName) { this.stateName = stateName; }
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool b) && b; }
+		public void Play(string stateName) { }
+		public void SetBool(string name, bool value) { }
 	}
 
 	public class AudioClip : Object
@@ -98,9 +93,7 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = "" }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = "" }; }
 	}
 
 	public class SpriteRenderer : Behaviour

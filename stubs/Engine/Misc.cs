@@ -53,8 +53,7 @@ namespace UnityEngine
 	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
 	public static class Handheld
 	{
-		static AndroidActivityIndicatorStyle style = AndroidActivityIndicatorStyle.DontShow;
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { style = s; }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle s) { }
 		public static void Vibrate() { }
 	}
 

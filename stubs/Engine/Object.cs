@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !Dead(o); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public static Object Instantiate(Object original) { return Scene.Clone(original); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Scene.Clone(original); }
 		public static void Destroy(Object obj) { Scene.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Scene.QueueDestroy(obj, t); }
 		public static Object FindObjectOfType(Type type) { return Scene.FindOfType(type); }
@@ -34,7 +33,6 @@ namespace UnityEngine
 		internal bool selfActive = true;
 		[NoCopy] internal Transform tr;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -43,7 +41,6 @@ namespace UnityEngine
 			comps.Add(tr);
 			Scene.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 
 		public Transform transform { get { return tr; } }
 		public GameObject gameObject { get { return this; } }
@@ -82,10 +79,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
@@ -124,7 +118,7 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
 
-		public Transform parent { get { return parentT; } set { SetParent(value); } }
+		public Transform parent { get { return parentT; } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(kids).GetEnumerator(); }

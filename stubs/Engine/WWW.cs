@@ -18,16 +18,13 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		readonly Task task;
 		byte[] data = new byte[0];
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
-		public byte[] bytes { get { return data; } }
 		public string text { get { return isDone ? System.Text.Encoding.UTF8.GetString(data) : ""; } }
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			task = Task.Run(async () =>
 			{
 				try
