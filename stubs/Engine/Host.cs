@@ -102,7 +102,6 @@ namespace UnityEngine
 			return "unknown command: " + verb;
 		}
 
-		static PointerEventData Pointer() { return new PointerEventData(null) { position = Input.mousePosition, pressPosition = Input.mousePosition }; }
 		static void Handle<T>(GameObject g, Action<T, PointerEventData> act, PointerEventData e)
 		{
 			foreach (T h in g.GetComponents<T>()) if (h is Behaviour b && b.isActiveAndEnabled) Scene.Run(() => act(h, e));
@@ -110,13 +109,12 @@ namespace UnityEngine
 		static string Click(GameObject g, string name)
 		{
 			Button b = g.GetComponent<Button>();
-			bool handlers = g.GetComponent<IPointerDownHandler>() != null || g.GetComponent<IPointerUpHandler>() != null || g.GetComponent<IPointerClickHandler>() != null;
+			bool handlers = g.GetComponent<IPointerDownHandler>() != null || g.GetComponent<IPointerUpHandler>() != null;
 			if (b == null && !handlers) return "no active button " + name;
 			if (b != null && (!b.interactable || !b.enabled)) return "button " + name + " is not interactable";
-			var e = Pointer();
+			var e = new PointerEventData();
 			Handle<IPointerDownHandler>(g, (h, p) => h.OnPointerDown(p), e);
 			Handle<IPointerUpHandler>(g, (h, p) => h.OnPointerUp(p), e);
-			Handle<IPointerClickHandler>(g, (h, p) => h.OnPointerClick(p), e);
 			if (b != null) Scene.Run(() => b.onClick.Invoke());
 			return "";
 		}
@@ -124,7 +122,7 @@ namespace UnityEngine
 		static string Hold(GameObject g, string name)
 		{
 			if (!longPress.TryGetValue(g, out Action a)) return "no long press on " + name;
-			var e = Pointer();
+			var e = new PointerEventData();
 			Handle<IPointerDownHandler>(g, (h, p) => h.OnPointerDown(p), e);
 			for (int i = 0; i < 60; i++) Step();
 			Scene.Run(a);
@@ -135,17 +133,14 @@ namespace UnityEngine
 		{
 			Vector3 start = new Vector3(ScreenWidth / 2f, ScreenHeight / 2f, 0);
 			Input.mousePosition = start;
-			var e = Pointer();
+			var e = new PointerEventData();
 			Handle<IPointerDownHandler>(g, (h, p) => h.OnPointerDown(p), e);
 			Step();
 			Handle<IBeginDragHandler>(g, (h, p) => h.OnBeginDrag(p), e);
 			int n = Math.Max(1, (int)Math.Ceiling(Math.Abs(dy) / 20f));
 			for (int i = 1; i <= n; i++)
 			{
-				Vector3 before = Input.mousePosition;
 				Input.mousePosition = start - new Vector3(0, dy * i / n, 0);
-				e.delta = Input.mousePosition - before;
-				e.position = Input.mousePosition;
 				Handle<IDragHandler>(g, (h, p) => h.OnDrag(p), e);
 				Step();
 			}

@@ -37,22 +37,12 @@ namespace UnityEngine.EventSystems
 	{
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
-	public class EventSystem : UIBehaviour { }
-	public class BaseEventData { public BaseEventData(EventSystem eventSystem) { } }
-	public class PointerEventData : BaseEventData
-	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public Vector2 delta { get; set; }
-	}
-	public interface IEventSystemHandler { }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public class PointerEventData { }
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 }
 
 namespace UnityEngine.SocialPlatforms.GameCenter
