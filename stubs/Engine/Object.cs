@@ -68,8 +68,8 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { foreach (Component c in comps) if (!c.destroyed && c is T x) return x; return default(T); }
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (!c.destroyed && c is T x) l.Add(x); return l.ToArray(); }
-		public void SendMessage(string methodName) { Scene.Send(this, methodName, null, false); }
-		public void SendMessage(string methodName, object value) { Scene.Send(this, methodName, value, true); }
+		public void SendMessage(string methodName) { Scene.Send(this, methodName, null); }
+		public void SendMessage(string methodName, object value) { Scene.Send(this, methodName, value); }
 	}
 
 	public class Component : Object

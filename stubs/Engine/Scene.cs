@@ -42,7 +42,7 @@ namespace UnityEngine
 			MethodInfo m = Method(c.GetType(), name, 0);
 			if (m != null) Run(() => m.Invoke(c, null));
 		}
-		internal static void Send(GameObject g, string name, object arg, bool hasArg)
+		internal static void Send(GameObject g, string name, object arg)
 		{
 			bool found = false;
 			if (g.activeInHierarchy) foreach (Component c in g.comps.ToArray())
