@@ -40,14 +40,14 @@ public sealed class Play : IDisposable
 
 	public void StopServer() { if(server != null) server.Dispose(); server = null; }
 
-	// Steps frames (about a millisecond of real time each, so downloads land) until the condition holds.
-	public static bool Until(Func<bool> done, double seconds = 20)
+	// Steps frames of dt seconds (about a millisecond of real time each, so downloads land) until the condition holds.
+	public static bool Until(Func<bool> done, double seconds = 20, float dt = 1f / 60f)
 	{
 		Stopwatch sw = Stopwatch.StartNew();
 		while(sw.Elapsed.TotalSeconds < seconds)
 		{
 			if(done()) return true;
-			Host.Step();
+			Host.Step(dt);
 			Thread.Sleep(1);
 		}
 		return done();

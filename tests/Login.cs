@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -27,14 +25,6 @@ public class Login
 		Play.Do("click cbButtonSpin");
 		Assert.True(Play.Until(() => !b.interactable), "spin started");
 		Assert.True(Play.Until(() => b.interactable), "spin ended");
-	}
-
-	// Steps frames of dt seconds until the condition holds.
-	static bool Steps(Func<bool> done, float dt)
-	{
-		Stopwatch sw = Stopwatch.StartNew();
-		while(sw.Elapsed.TotalSeconds < 20) { if(done()) return true; Host.Step(dt); Thread.Sleep(1); }
-		return done();
 	}
 
 	[Fact]
@@ -185,10 +175,10 @@ public class Login
 			GameObject notice = GameManager.instance.goNetworkDelay;
 			Play.Do("click cbButtonSpin");
 			float t0 = Time.time;
-			Assert.True(Steps(() => notice.activeSelf, 0.25f), "delay notice");
+			Assert.True(Play.Until(() => notice.activeSelf, dt: 0.25f), "delay notice");
 			Assert.InRange(Time.time - t0, 10f, 11f);
 			Assert.False(PopupShown());
-			Assert.True(Steps(PopupShown, 0.25f), "error popup");
+			Assert.True(Play.Until(PopupShown, dt: 0.25f), "error popup");
 			Assert.InRange(Time.time - t0, 20f, 21f);
 			Assert.Equal("Network Error!!.", Pm.textTitle.text);
 			Assert.Null(NetworkManager.instance.gameSpinRES);
