@@ -53,8 +53,10 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Console.OutputEncoding = System.Text.Encoding.UTF8;
+		Settings s = Settings.Parse(args);
+		s.Apply();
 		Prefabs.Register();
-		Scene.Build(Settings.Parse(args));
+		Scene.Build(s);
 		Host.Run(Console.In);
 	}
 }

@@ -17,10 +17,8 @@ public static class Scene
 	static AudioSource[] Sources(GameObject g, int n) { AudioSource[] a = new AudioSource[n]; for(int i = 0; i < n; i++) a[i] = g.AddComponent<AudioSource>(); return a; }
 	static string[] Clips(string pre, params string[] n) { for(int i = 0; i < n.Length; i++) n[i] = pre + n[i]; return n; }
 
-	public static GameObject Build(Settings s = null)
+	public static GameObject Build(Settings s)
 	{
-		if(s == null) s = new Settings();
-		s.Apply();
 		GameObject root = G(null, "Canvas", false);
 
 		Ui.Add<DataManager>("DataManager", root);
