@@ -10,7 +10,7 @@ namespace ServerStandIn
 {
 	class User
 	{
-		public string Uid, Nic, Game = "game_1";
+		public string Uid, Nic;
 		public Dictionary<string, string> Info = new Dictionary<string, string>();
 		public long Credit, Exp;
 		public int Level = 1, DailyCount, Spins, Respin;
@@ -142,7 +142,6 @@ namespace ServerStandIn
 					case "eCHANGE_GAME":
 						if (u == null) break;
 						if (!Games.ContainsKey(f["game_type"] ?? "")) return Error(res, "[unknown game]");
-						u.Game = f["game_type"];
 						u.Respin = 0;
 						break;
 					case "eGAME_SPIN":
