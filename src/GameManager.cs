@@ -160,7 +160,7 @@ public class GameManager : MonoBehaviour
 	private int 						tNum2 = 0;
 
 	private StringBuilder				sb = new StringBuilder();
-	private string[] 					tStrNum = new string[4]{"k", "m", "t", "b"};
+	private string[] 					tStrNum = new string[4]{"k", "m", "b", "t"};
 
 
 	void Awake()

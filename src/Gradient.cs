@@ -16,7 +16,7 @@ public class Gradient : BaseVertexEffect
 
 	public override void ModifyVertices( List<UIVertex> vertexList )
 	{
-		if( !IsActive() ) { return; }
+		if( !IsActive() || vertexList.Count == 0 ) { return; }
 
 		int _count = vertexList.Count;
 
@@ -37,7 +37,7 @@ public class Gradient : BaseVertexEffect
 		for( int i = 0; i < _count; ++i )
 		{
 			UIVertex _uiVertex = vertexList[i];
-			_uiVertex.color = Color32.Lerp( bottomColor, topColor, ( _uiVertex.position.y - _bottom ) / _range );
+			_uiVertex.color = Color32.Lerp( bottomColor, topColor, _range > 0 ? ( _uiVertex.position.y - _bottom ) / _range : 0 );
 			vertexList[i] = _uiVertex;
 		}
 	}

@@ -116,7 +116,7 @@ public class N001ReelControl : MonoBehaviour {
 					iStopKeyCnt [i] = 0;
 				}
 				iLocationCnt [i]++;
-				if (iLocationCnt [i] >= VReel [i].Length) {
+				if (iLocationCnt [i] >= tfReelVertical [i].childCount) {
 					iLocationCnt [i] = 0;
 				}
 			}

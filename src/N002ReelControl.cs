@@ -126,7 +126,7 @@ public class N002ReelControl: MonoBehaviour {
 				tfReelVertical [i].GetChild (j).GetComponent<N002ReelIcon> ().SetAni ("R_Idle");
 				if (++iStopKeyCnt [i] >= VReel [i].Length)
 					iStopKeyCnt [i] = 0;
-				if (++iLocationCnt [i] >= VReel [i].Length)
+				if (++iLocationCnt [i] >= tfReelVertical [i].childCount)
 					iLocationCnt [i] = 0;
 			}
 			tfReelVertical [i].GetChild (j).localPosition = vt;

@@ -156,9 +156,9 @@ public class N003ReelControl : MonoBehaviour
 					iStopKeyCnt[i] = 0;
 				}
 				
-				// iLocationCnt counts wraps since the last reset and is used as a rotation offset
-				// when picking child icons for win effects.
-				if (++iLocationCnt[i] >= VReel[i].Length)
+				// iLocationCnt counts wraps modulo the column's icons and is used as a rotation
+				// offset when picking child icons for win effects.
+				if (++iLocationCnt[i] >= tfReelVertical[i].childCount)
 				{
 					iLocationCnt[i] = 0;
 				}

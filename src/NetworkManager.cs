@@ -902,7 +902,7 @@ public class NetworkManager : MonoBehaviour {
 
 	public void cbClientUpdateYES()
 	{
-		Application.OpenURL(clientConfig.server_info.redirection_android);
+		Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? clientConfig.server_info.redirection_ios : clientConfig.server_info.redirection_android);
 	}
 //---------------------------------------------------------------------------------
 
@@ -1082,7 +1082,8 @@ public class NetworkManager : MonoBehaviour {
 			{
 				DataManager.Instance.saveInfo.strClientConfig = string.Empty;
 				DataManager.Instance.Save();
-				netState = NET_STATE.NS_NONE;
+				strError = www.error;
+				netState = NET_STATE.NS_ERROR;
 			}
 			else
 			{

@@ -122,9 +122,9 @@ public class PopupManager : MonoBehaviour
         textTitle.text = title;
         textMessage.text = message;
 
-        v2.x = rtPopup.localPosition.x;
+        v2.x = rtPopup.sizeDelta.x;
         // Height follows the message text; e.g. a preferredHeight of 145.5 gives a popup height of
-        // 100. Width is taken from localPosition.x, not from the current width.
+        // 100. Width stays the current width.
         v2.y = textMessage.preferredHeight - 45.5f;
         rtPopup.sizeDelta = v2;
 
@@ -156,7 +156,7 @@ public class PopupManager : MonoBehaviour
         textTitle.text = title;
         textMessage.text = message;
 
-        v2.x = rtPopup.localPosition.x;
+        v2.x = rtPopup.sizeDelta.x;
         v2.y = textMessage.preferredHeight - 45.5f;
         rtPopup.sizeDelta = v2;
 

@@ -277,8 +277,8 @@ public class Popup_BonusRewards : MonoBehaviour
 		}
 		else
 		{
-			// Not clamped as in Update, so a negative remaining value renders with minus signs.
-			txtDailyBonus.text = "Remain Time : " + RemainSecToString( cBonusRewards.iDailyBonusTimeSec - (int)GetStopWatchTime() );
+			// Clamped as in Update, so an elapsed countdown shows 00:00:00.
+			txtDailyBonus.text = "Remain Time : " + RemainSecToString( System.Math.Max( 0, cBonusRewards.iDailyBonusTimeSec - (int)GetStopWatchTime() ) );
 		}
 		
 		if( cBonusRewards.iHourlyBonus > 0 )
@@ -289,7 +289,7 @@ public class Popup_BonusRewards : MonoBehaviour
 		else
 		{
 			txtHourlyBonus.fontSize = 40;
-			txtHourlyBonus.text = "Remain Time : " + RemainSecToString( cBonusRewards.iHourlyBonusTimeSec - (int)GetStopWatchTime() );
+			txtHourlyBonus.text = "Remain Time : " + RemainSecToString( System.Math.Max( 0, cBonusRewards.iHourlyBonusTimeSec - (int)GetStopWatchTime() ) );
 		}
 		
 		txtTotal.text = GameManager.instance.SetComma(cBonusRewards.iTotal.ToString());
@@ -323,11 +323,11 @@ public class Popup_BonusRewards : MonoBehaviour
 	public void SetServerTime( string _str )
 	{
 		System.DateTime _dt = System.DateTime.Parse( _str );
-		// Hours left in the server's day; e.g. a server hour of 15 gives a gap of 8.
-		iServerTimeGap = 24 - _dt.Hour - 1;
+		// Server hour less local hour; e.g. a server hour of 15 at a local hour of 13 gives a gap of 2.
+		iServerTimeGap = _dt.Hour - System.DateTime.Now.Hour;
 		
-		// Seconds to the next daily reset, taking the hour from local time shifted by the gap and
-		// minutes and seconds unshifted.
+		// Seconds to the next daily reset (the server's midnight), taking the server's hour from
+		// local time shifted by the gap and minutes and seconds unshifted.
 		cBonusRewards.iDailyBonusTimeSec = 24 * 60 * 60 
 			- (System.DateTime.Now.AddHours( iServerTimeGap ).Hour * 60 * 60 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second );
 		// Seconds to the next full hour; e.g. at mm:ss 20:30 this is 3600 - 1230 = 2370.

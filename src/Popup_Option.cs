@@ -243,9 +243,9 @@ public class Popup_Option : MonoBehaviour
 	/// </summary>
 	public void cdButtonChangeNoti()
 	{
-		// Acts on the value before the toggle below: turning on unregisters and turning off
-		// registers, opposite to the new state.
-		if(!DataManager.Instance.saveInfo.bNotification) {
+		// Acts on the value before the toggle below: turning off unregisters and turning on
+		// registers.
+		if(DataManager.Instance.saveInfo.bNotification) {
             Pushwoosh.Instance.UnregisterForPushNotifications();
 		}
 		else {

@@ -105,8 +105,8 @@ public class TournamentScript : MonoBehaviour {
 		if(TourStarted == true) {
 			// The countdown keeps running while the round is online. It also keeps running when
 			// under 10 seconds remain, so the last seconds finish even after the server marks the
-			// round offline.
-			if(TourRes.time.is_online == true || iTourRemainTime < 10) {
+			// round offline; once it has passed zero an offline round ends.
+			if(TourRes.time.is_online == true || (iTourRemainTime > 0 && iTourRemainTime < 10)) {
 				_stopWatchTime = (int)(GetStopWatchTime() / 1000);
 				
 				// Redraw only when the whole-second value changes, not every frame.
@@ -485,6 +485,7 @@ public class TournamentScript : MonoBehaviour {
 			if(dicPicture.ContainsKey(_strUid))
 			{
 				imgPhoto[iImgDownCompleteCnt].sprite = dicPicture[_strUid];
+				iImgDownCnt--;
 				iImgDownCompleteCnt++;
 				if(iImgDownCompleteCnt >= imgPhoto.Length)
 				{

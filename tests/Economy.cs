@@ -206,6 +206,8 @@ public class Economy
 			Assert.True(Play.Until(() => b.txtHourlyBonus.text.StartsWith("Remain") && !N.goBlack.activeSelf));
 			int left = 3600 - DateTime.Now.Minute * 60 - DateTime.Now.Second;
 			Assert.InRange(Secs(b.txtHourlyBonus.text), left - 1, left + 1);
+			int day = 86400 - (int)DateTime.Now.TimeOfDay.TotalSeconds;   // the daily one: to the server's midnight
+			Assert.InRange(Secs(b.txtDailyBonus.text), day - 1, day + 1);
 			Assert.Matches(@"^Remain Time : \d\d:\d\d:\d\d$", b.txtHourlyBonus.text);
 			Assert.Matches(@"^Remain Time : \d\d:\d\d:\d\d$", b.txtDailyBonus.text);
 			// between pings (every 5 s) it counts down by itself: frames at their real pace
@@ -327,6 +329,18 @@ public class Economy
 				Assert.InRange((Digit(1) * 10 + Digit(2)) * 60 + Digit(3) * 10 + Digit(4), left - 1, left);
 				Renew(tour(false, 0, 0));
 			}
+			// the last sync ends in this minute: the countdown passes zero, then the offline round ends
+			Renew(tour(true, DateTime.Now.Minute, DateTime.Now.Minute));
+			Assert.False(T.goWaitTour.activeSelf);
+			Renew(tour(false, 0, 0));
+			Assert.True(Play.Until(() => T.goWaitTour.activeSelf, 3), "round ended");
+			// a photo already cached (the first ranker's) does not stop the pass: the second one's is downloaded
+			Func<string, string> photos = uids => "{'time':{'is_online':false,'curr':0,'end':0},'list':[{'bet_limit':100000000,'rank':[],'user_score':["
+				+ string.Join(",", uids.Split(' ').Select((u, i) => "{'at_uid':'FB:" + u + "','score':'9','rank':" + (i + 1) + "}")) + "]}]}";
+			Renew(photos("1"));
+			Assert.True(Play.Until(() => T.dicPicture.ContainsKey("FB:1")));
+			Renew(photos("1 2"));
+			Assert.True(Play.Until(() => T.dicPicture.ContainsKey("FB:2") && T.imgPhoto[1].sprite == T.dicPicture["FB:2"], 5), "second photo");
 		}
 	}
 }

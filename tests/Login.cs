@@ -147,8 +147,16 @@ public class Login
 	public void Job04_NetworkErrorAndRetry()
 	{
 		using(var gate = new Gate())
-		using(new Play(set: s => s.Server = Gate.Url))
+		using(new Play(set: s => s.Server = Gate.Url, login: false))
 		{
+			// Unreachable from the start: the client config fails, the popup keeps its width, RETRY goes on.
+			gate.Cut();
+			Pm.rtPopup.sizeDelta = new Vector2(600, 0);
+			Assert.True(Play.Until(PopupShown), "error popup at the start");
+			Assert.Equal(600, Pm.rtPopup.sizeDelta.x);
+			gate.Open();
+			Play.Do("click cbButtonOk");
+			Assert.True(Play.Until(() => !Loading()), "login once reachable");
 			gate.Cut();
 			Play.Do("click cbButtonSpin");
 			Assert.True(Play.Until(PopupShown), "error popup");
@@ -259,6 +267,8 @@ public class Login
 			v = Quad();
 			btn[0].transform.FindChild("Text").GetComponent<Gradient>().ModifyVertices(v);
 			Assert.Equal(new[] { "1,2,3", "1,2,3", "1,2,3" }, Colours(v));
+			// An empty label has no vertices.
+			btn[1].transform.FindChild("Text").GetComponent<Gradient>().ModifyVertices(new List<UIVertex>());
 		}
 	}
 

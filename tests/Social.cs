@@ -181,10 +181,13 @@ public class Social
 		using(new Play(prefs: prefs))
 		{
 			Assert.NotNull(Pushwoosh.Instance.PushToken);
+			int registered = 0;
+			Pushwoosh.Instance.OnRegisteredForPushNotifications += t => registered++;
 			Do("click cbButtonOption");
 			Do("click cdButtonChangeNoti");
 			Play.Wait(0.1f);
 			Assert.Null(Pushwoosh.Instance.PushToken);
+			Assert.Equal(0, registered);
 			Do("click cdButtonChangeNoti");
 			Play.Wait(0.1f);
 			Assert.NotNull(Pushwoosh.Instance.PushToken);
