@@ -130,7 +130,7 @@ public class NetworkManager : MonoBehaviour {
 			if(clientConfig.server_info.SERVER_MODE.Equals("RUNNING"))
 			{
 				string[] s = clientConfig.server_info.ServerVersion.Split('.');
-				string[] v = "1.0.17".Split('.');
+				string[] v = DataManager.strGameVer.Split('.');
 				
 				if( int.Parse(s[0]) > int.Parse(v[0]) )
 				{
@@ -928,7 +928,7 @@ public class NetworkManager : MonoBehaviour {
 			wwwform.AddField("at_uid", "DV:"+SystemInfo.deviceUniqueIdentifier);
 			wwwform.AddField("login_type", "eDEFAULT");
 		}
-		wwwform.AddField("bv", "1.0.17");
+		wwwform.AddField("bv", DataManager.strGameVer);
 		if( Pushwoosh.Instance.HWID == null || 
 		    Pushwoosh.Instance.HWID.Length == 0)
 			wwwform.AddField("hwid", "null");

@@ -96,7 +96,7 @@ public class Popup_Option : MonoBehaviour
 		else
 			goSndCheckMark.GetComponent<Animation>().Play("UI_BT_OnOff_Off");
 		
-		textVer.text = "VER. 1.0.17";
+		textVer.text = "VER. " + DataManager.strGameVer;
 
 		// The DV/FB text overwrites the at_uid value just set, so the login id is never what stays
 		// shown.
