@@ -209,7 +209,7 @@ public class GameManager : MonoBehaviour
 			// while the timer runs up to 1.2.
 			if(fTourTimeDelay > 1.0f) fTourTimeDelay = 1.0f;
 			if(dicRecordScore.Count > iTourWinPopupIdx) {
-				goEvtTourRecord.transform.FindChild("Text_Money").gameObject.GetComponent<Text>().text = SetComma(Mathf.Floor(Mathf.Lerp(0, (float)dicRecordScore[iTourWinPopupIdx],fTourTimeDelay)).ToString());
+				goEvtTourRecord.transform.FindChild("Text_Money").gameObject.GetComponent<Text>().text = SetComma(Mathf.Floor(Mathf.Lerp(0, dicRecordScore[iTourWinPopupIdx],fTourTimeDelay)).ToString());
 			}
 			fTourTimeDelay += Time.deltaTime;
 		}
@@ -317,7 +317,7 @@ public class GameManager : MonoBehaviour
 	{
 		// Predicted exp for a spin before the server answers: 10 plus half the total bet, using
 		// integer division. Example: bet 25 gives 10 + 12 = 22.
-		decimal expBeforehand = (decimal)(10 + (_totalbet / 2));
+		decimal expBeforehand = 10 + (_totalbet / 2);
 		// strMyExp comes from the last UpdateExpSlider call, so that method must have run first.
 		UpdateExpSlider(strLv, Convert.ToString(Convert.ToDecimal(strMyExp) + expBeforehand));
 	}

@@ -174,7 +174,7 @@ public class N001 : MonoBehaviour {
 						StopPayTableEff();
 						SetTextInfo("GOOD LUCK!", TEXT_STATE.TS_VIEW, textColorYellow);
 						SoundManager.Instance.SoundPlaySE("e_reel_spin01",10);
-						GameManager.instance.dmCredit -= (decimal)iTotalBet;
+						GameManager.instance.dmCredit -= iTotalBet;
 						bWin = false;
 						dmWin = 0;
 						GameManager.instance.UpdateTextWin(dmWin);
@@ -460,7 +460,7 @@ public class N001 : MonoBehaviour {
 			bWin = true;
 			winLineInfo[_lineNo].bWin = true;
 			winLineInfo[_lineNo].score = NetworkManager.instance.gameSpinRES.result.line[i].win;
-			dmWin += (decimal)NetworkManager.instance.gameSpinRES.result.line[i].win;
+			dmWin += NetworkManager.instance.gameSpinRES.result.line[i].win;
 
 			// Wilds count as any symbol, so every cell of a winning line is marked.
 			for(int j = 0; j < CReelServerREQ.Length; j++)
@@ -498,7 +498,7 @@ public class N001 : MonoBehaviour {
 	private void UpdateTextBet()
 	{
 		iTotalBet = iPayLines * iBet;
-		GameManager.instance.textTotalBet.text = GameManager.instance.GetNumChange(6,(decimal)iTotalBet);
+		GameManager.instance.textTotalBet.text = GameManager.instance.GetNumChange(6,iTotalBet);
 	}
 
 	public void cbSpinRES(){
@@ -565,7 +565,7 @@ public class N001 : MonoBehaviour {
 	{
 		// Nothing is sent when credit is short: the bet drops to the last one the credit covers,
 		// or the cash shop opens.
-		if(GameManager.instance.dmCredit >= (decimal)iTotalBet){
+		if(GameManager.instance.dmCredit >= iTotalBet){
 			GameManager.instance.UpdateExpSliderBeforehand(iTotalBet);
 			aniPayTable.Play("N001_PT_Spin_0"+UnityEngine.Random.Range(1,4));
 			SetState(GAME_STATE.GS_SPIN);

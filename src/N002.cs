@@ -214,7 +214,7 @@ public class N002 : MonoBehaviour {
 						else
 						{
 							SoundManager.Instance.SoundPlaySE("e_reel_spin02",10);
-							GameManager.instance.dmCredit -= (decimal)iTotalBet;
+							GameManager.instance.dmCredit -= iTotalBet;
 
 							if(iReSpinsu <= 0)
 								HideRespinIcon();
@@ -637,7 +637,7 @@ public class N002 : MonoBehaviour {
 			bWin = true;
 			winLineInfo[_lineNo].bWin = true;
 			winLineInfo[_lineNo].score = NetworkManager.instance.gameSpinRES.result.line[i].win;
-			dmWin += (decimal)NetworkManager.instance.gameSpinRES.result.line[i].win;
+			dmWin += NetworkManager.instance.gameSpinRES.result.line[i].win;
 
 			for(int j = 0; j < CReelServerREQ.Length; j++)
 			{
@@ -748,7 +748,7 @@ public class N002 : MonoBehaviour {
 	{
 		// With one pay line the total bet is the bet: 1 x 50 = 50 at the start.
 		iTotalBet = iPayLines * iBet;
-		GameManager.instance.textTotalBet.text = GameManager.instance.GetNumChange(6,(decimal)iTotalBet);
+		GameManager.instance.textTotalBet.text = GameManager.instance.GetNumChange(6,iTotalBet);
 	}
 
 	public void cbSpinRES(){   // 스핀 릴이 돌아갈 때 서버로부터 정보를 가지고 옵니다. 
@@ -823,7 +823,7 @@ public class N002 : MonoBehaviour {
 	{
 		// Nothing is sent when credit is short. The loop below picks every bet level the credit
 		// covers and keeps the last one in betInfo order; if none fits, the cash shop opens.
-		if(GameManager.instance.dmCredit >= (decimal)iTotalBet){		//현재 잔고가 베팅금액 이상인 경우 
+		if(GameManager.instance.dmCredit >= iTotalBet){		//현재 잔고가 베팅금액 이상인 경우 
 			GameManager.instance.UpdateExpSliderBeforehand(iTotalBet);
 			// Random.Range with int arguments leaves out the upper bound, so this plays clip 01,
 			// 02 or 03.

@@ -193,14 +193,14 @@ public class N003 : MonoBehaviour {
 
     void SetDicReel()
     {
-        dicReel.Add("R_SPACE", (int)REEL_TYPE.R_SPACE);
-        dicReel.Add("R_ORANGE", (int)REEL_TYPE.R_ORANGE);
-        dicReel.Add("R_BAR1", (int)REEL_TYPE.R_BAR1);
-        dicReel.Add("R_BAR2", (int)REEL_TYPE.R_BAR2);
-        dicReel.Add("R_BAR3", (int)REEL_TYPE.R_BAR3);
-        dicReel.Add("R_SEVEN", (int)REEL_TYPE.R_SEVEN);
-        dicReel.Add("R_JACKPOT", (int)REEL_TYPE.R_JACKPOT);
-        dicReel.Add("R_WXP", (int)REEL_TYPE.R_WXP);
+        dicReel.Add("R_SPACE", REEL_TYPE.R_SPACE);
+        dicReel.Add("R_ORANGE", REEL_TYPE.R_ORANGE);
+        dicReel.Add("R_BAR1", REEL_TYPE.R_BAR1);
+        dicReel.Add("R_BAR2", REEL_TYPE.R_BAR2);
+        dicReel.Add("R_BAR3", REEL_TYPE.R_BAR3);
+        dicReel.Add("R_SEVEN", REEL_TYPE.R_SEVEN);
+        dicReel.Add("R_JACKPOT", REEL_TYPE.R_JACKPOT);
+        dicReel.Add("R_WXP", REEL_TYPE.R_WXP);
 
         dicPaytableAni.Add("R_WILDx", "Pay_01");
         dicPaytableAni.Add("R_BAR3", "Pay_02");
@@ -760,7 +760,7 @@ public class N003 : MonoBehaviour {
             winLineInfo[iLineNumber].bWin = true;
             winLineInfo[iLineNumber].score = NetworkManager.instance.gameSpinRES.result.line[i].win;
 
-            dmWin += (decimal)NetworkManager.instance.gameSpinRES.result.line[i].win;
+            dmWin += NetworkManager.instance.gameSpinRES.result.line[i].win;
 
             for (int j = 0; j < CReelServerREQ.Length; j++)
             {
@@ -832,7 +832,7 @@ public class N003 : MonoBehaviour {
                 {
                     // CReelServerREQ must already hold this spin's symbols, which cbSpinRES fills
                     // in before the reels stop.
-                    if (CReelServerREQ[i][j] == (int)REEL_TYPE.R_WXP)
+                    if (CReelServerREQ[i][j] == REEL_TYPE.R_WXP)
                     {
                         VReelWinCheck[i][j] = 1;
 

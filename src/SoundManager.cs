@@ -230,7 +230,7 @@ public class SoundManager : MonoBehaviour
 	{
 		// The indexed stop keeps the clip assigned, unlike the full stop, so it can be played
 		// again.
-		if( (int)type == (int)SOUND.BGM )
+		if( type == SOUND.BGM )
 		{
 			if( asBGM[index].clip != null ){
 				asBGM[index].Stop();
