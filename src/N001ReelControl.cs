@@ -79,9 +79,9 @@ public class N001ReelControl : MonoBehaviour {
 					if(fTimeDelay[i] == 0f){
 						fSpeed[i] = 0;
 						iTween.ShakePosition(tfReelVertical[i].gameObject,iTween.Hash("y",0.05f,"time",0.4f));
-						// Symbol values of 5 and up are wild, so landing one in the second row
+						// Symbols from R_WILDx2 up are wild, so landing one in the second row
 						// also plays the wild sound.
-						if (CReelServer [i] [1] >= 5) {
+						if (CReelServer [i] [1] >= N001.REEL_TYPE.R_WILDx2) {
 							SoundManager.Instance.SoundPlaySE ("e_symbol_wild");
 						}
 						SoundManager.Instance.SoundPlaySE ("e_reel_stop");
@@ -211,15 +211,15 @@ public class N001ReelControl : MonoBehaviour {
 	{
 		for (int i = 0; i < VReel.Length; i++) {
 			for (int j = 0; j < VReel[i].Length; j++) {
-				// The first five entries are kept so the opening screen is fixed; only a 5 in row
-				// 2 of reels 0 to 2 becomes 6, 8 or 7.
+				// The first five entries are kept so the opening screen is fixed; only an R_WILDx2
+				// in row 2 of reels 0 to 2 becomes R_WILDx3, R_WILDx5 or R_WILDx4.
 				if (j < 5) {
-					if (VReel [i] [j] == 5 && j == 2 && i == 0) {
-						VReel [i] [j] = 6;
-					} else if (VReel [i] [j] == 5 && j == 2 && i == 1) {
-						VReel [i] [j] = 8;
-					} else if (VReel [i] [j] == 5 && j == 2 && i == 2) {
-						VReel [i] [j] = 7;
+					if (VReel [i] [j] == N001.REEL_TYPE.R_WILDx2 && j == 2 && i == 0) {
+						VReel [i] [j] = N001.REEL_TYPE.R_WILDx3;
+					} else if (VReel [i] [j] == N001.REEL_TYPE.R_WILDx2 && j == 2 && i == 1) {
+						VReel [i] [j] = N001.REEL_TYPE.R_WILDx5;
+					} else if (VReel [i] [j] == N001.REEL_TYPE.R_WILDx2 && j == 2 && i == 2) {
+						VReel [i] [j] = N001.REEL_TYPE.R_WILDx4;
 					}
 					continue;
 				}

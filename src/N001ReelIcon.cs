@@ -47,13 +47,13 @@ public class N001ReelIcon : MonoBehaviour {
 		aniIcon[iCurrentID].gameObject.SetActive( false );
 		iCurrentID = index;
 		if (index != 0) {
-			if (index >= 5) {
-				iCurrentID = 5;
-				aniIcon [5].gameObject.SetActive (true);
-				// Every index of 5 or more shares the wild icon 5, and the multiplier is index -
-				// 3. Example: 7 shows "4X".
-				_wildX = index - 5 + 2;
-				aniIcon[5].gameObject.transform.FindChild("txt").gameObject.GetComponent<Text>().text = _wildX.ToString() + "X";
+			if (index >= N001.REEL_TYPE.R_WILDx2) {
+				iCurrentID = N001.REEL_TYPE.R_WILDx2;
+				aniIcon [N001.REEL_TYPE.R_WILDx2].gameObject.SetActive (true);
+				// Every wild shares the R_WILDx2 icon, which shows the multiplier. Example:
+				// R_WILDx4 shows "4X".
+				_wildX = index - N001.REEL_TYPE.R_WILDx2 + 2;
+				aniIcon[N001.REEL_TYPE.R_WILDx2].gameObject.transform.FindChild("txt").gameObject.GetComponent<Text>().text = _wildX.ToString() + "X";
 			} else {
 				aniIcon [iCurrentID].gameObject.SetActive (true);
 			}

@@ -105,10 +105,10 @@ public class N003ReelControl : MonoBehaviour
 					{
 						switch (CReelServer[i][j])
 						{
-						case 6:
+						case N003.REEL_TYPE.R_JACKPOT:
 							SoundManager.Instance.SoundPlaySE("e_symbol_jackpot"); 
 							break;
-                        case 7:
+                        case N003.REEL_TYPE.R_WXP:
                             SoundManager.Instance.SoundPlaySE("e_symbol_xp");
                             break;
 						}
