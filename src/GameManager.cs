@@ -156,11 +156,11 @@ public class GameManager : MonoBehaviour
 	private string 						strLv = string.Empty;
 	private string 						strMyExp = string.Empty;
 
-	private decimal						tNum = 0;
-	private int 						tNum2 = 0;
+	private decimal						dmNumShort = 0;
+	private int 						iNumUnitIdx = 0;
 
 	private StringBuilder				sb = new StringBuilder();
-	private string[] 					tStrNum = new string[4]{"k", "m", "b", "t"};
+	private string[] 					strNumUnit = new string[4]{"k", "m", "b", "t"};
 
 
 	void Awake()
@@ -414,14 +414,12 @@ public class GameManager : MonoBehaviour
 
 	bool CheckId(string _uid) 
 	{
-		bool b = false;
 		string id = string.Empty;
 		// The id format must match the server's at_uid: "FB:" plus the Facebook id when one is
 		// saved, otherwise "DV:" plus the device id.
 		if(DataManager.Instance.saveInfo.strFacebookID.Length > 0) id = "FB:"+DataManager.Instance.saveInfo.strFacebookID;
 		else id = "DV:"+SystemInfo.deviceUniqueIdentifier;
-		b = id.Equals(_uid);
-		return b;
+		return id.Equals(_uid);
 	}
 
 	//TOUR
@@ -1168,12 +1166,12 @@ public class GameManager : MonoBehaviour
 	{
 		if(num.ToString().Length>spot)
 		{
-			tNum2 = ((num.ToString().Length - spot)/3);
-			// The divisor goes through float Mathf.Pow and an int cast, so only small tNum2 values
-			// give an exact power of 1000.
-			tNum = num/(int)Mathf.Pow(1000, tNum2+1);
-			tNum = Math.Floor(tNum);
-			return GetString(tNum.ToString(), tStrNum[tNum2]);
+			iNumUnitIdx = ((num.ToString().Length - spot)/3);
+			// The divisor goes through float Mathf.Pow and an int cast, so only small iNumUnitIdx
+			// values give an exact power of 1000.
+			dmNumShort = num/(int)Mathf.Pow(1000, iNumUnitIdx+1);
+			dmNumShort = Math.Floor(dmNumShort);
+			return GetString(dmNumShort.ToString(), strNumUnit[iNumUnitIdx]);
 		}
 		return num.ToString();
 	}
@@ -1182,11 +1180,10 @@ public class GameManager : MonoBehaviour
 	{
 		if(num.ToString().Length>spot)
 		{
-			tNum2 = ((num.ToString().Length - spot)/3);
-			tNum = num/(int)Mathf.Pow(1000, tNum2+1);
-			tNum = Math.Floor(tNum);
-			string tStrNum = SetComma(tNum.ToString());
-			return GetString(tStrNum, this.tStrNum[tNum2]);
+			iNumUnitIdx = ((num.ToString().Length - spot)/3);
+			dmNumShort = num/(int)Mathf.Pow(1000, iNumUnitIdx+1);
+			dmNumShort = Math.Floor(dmNumShort);
+			return GetString(SetComma(dmNumShort.ToString()), strNumUnit[iNumUnitIdx]);
 		}
 		return SetComma(num.ToString());
 	}

@@ -69,16 +69,12 @@ public class N002ReelIcon : MonoBehaviour {
 	}
 
 	public bool isReSpin(){
-		bool flag = false;
 		if (!aniIcon [iCurrentID].gameObject.activeInHierarchy) {
-			return flag;
+			return false;
 		}
 		// Depends on the child's object name; renaming it in the prefab turns off the respin
 		// marker.
-		if (aniIcon [iCurrentID].name.Equals ("WildRespin5")) {
-			flag = true;
-		}
-		return flag;
+		return aniIcon [iCurrentID].name.Equals ("WildRespin5");
 	}
 
 	public SpriteRenderer[] sprRealNum;
