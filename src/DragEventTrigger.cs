@@ -12,7 +12,7 @@ public class DragEventTrigger : UIBehaviour, IPointerDownHandler, IPointerUpHand
 	bool bDragAutoSpin;
 	bool bDragAutoSpinStart;
 	float fBeforePosY;
-	Vector2 vInitPos;
+	Vector2 vInitSize;
 
 	void Start()
 	{
@@ -20,9 +20,8 @@ public class DragEventTrigger : UIBehaviour, IPointerDownHandler, IPointerUpHand
 		bDragAutoSpinStart = false;
 
 		fBeforePosY = 0;
-		// Holds the lever's starting size, not its position; every later threshold is measured
-		// from it.
-		vInitPos = GameManager.instance.goSpinLever.GetComponent<RectTransform>().sizeDelta;
+		// The lever's starting size; every later threshold is measured from it.
+		vInitSize = GameManager.instance.goSpinLever.GetComponent<RectTransform>().sizeDelta;
 	}
 
 	void Update()
@@ -63,7 +62,7 @@ public class DragEventTrigger : UIBehaviour, IPointerDownHandler, IPointerUpHand
 		Vector2 vLeverSize = GameManager.instance.goSpinLever.GetComponent<RectTransform>().sizeDelta;
 		// Auto-spins once the lever has shrunk by at least initial/1.8 and is still moving down.
 		// For example, with a height of 900, that is a shrink of 500 or more.
-		if ((vInitPos.y - vLeverSize.y) >= vInitPos.y / 1.8f )
+		if ((vInitSize.y - vLeverSize.y) >= vInitSize.y / 1.8f )
 		{
 			if ((fBeforePosY - Input.mousePosition.y) > 0)
 			{
@@ -73,7 +72,7 @@ public class DragEventTrigger : UIBehaviour, IPointerDownHandler, IPointerUpHand
 		}
 
 		// Above its starting height, upward drags are ignored.
-		if (vLeverSize.y > vInitPos.y) 
+		if (vLeverSize.y > vInitSize.y) 
 		{
 			if ((fBeforePosY - Input.mousePosition.y) < 0)
 			{
@@ -97,10 +96,10 @@ public class DragEventTrigger : UIBehaviour, IPointerDownHandler, IPointerUpHand
 	{
 		//*******레버가 작업표시줄을 아래로 내려가는 버그있어서 리셋해준다. ******
 		Vector2 vLeverSize = GameManager.instance.goSpinLever.GetComponent<RectTransform>().sizeDelta;
-		float ff = GameManager.instance.goSpinLever.GetComponent<Animation>()["Lever_ Pull"].length;
+		float fPullLength = GameManager.instance.goSpinLever.GetComponent<Animation>()["Lever_ Pull"].length;
 		// The pull clip starts part-way through, in step with the shrink: a shrink of 1000 starts
 		// it at 20% of its length.
-		GameManager.instance.goSpinLever.GetComponent<Animation>()["Lever_ Pull"].time = ff*((vInitPos.y - vLeverSize.y)/5000f);
+		GameManager.instance.goSpinLever.GetComponent<Animation>()["Lever_ Pull"].time = fPullLength*((vInitSize.y - vLeverSize.y)/5000f);
 		GameManager.instance.goSpinLever.GetComponent<Animation>().Play("Lever_ Pull");
 		SoundManager.Instance.SoundPlaySE("e_reel_lever");
 		GameManager.instance.cbButtonSpin();

@@ -33,7 +33,7 @@ public class GameManager : MonoBehaviour
 	private event Action 				actChangeBet;
 	private event Action 				actButtonSpin;
 	private event Action 				actButtonSpinLongPress;
-	private event Action 				actBuuttonLvUpStart;
+	private event Action 				actButtonLvUpStart;
 	private event Action 				actButtonJackpotPopupClose;
 	private event Action 				actYesNo;
 
@@ -495,7 +495,7 @@ public class GameManager : MonoBehaviour
 		actButtonSpin = null; actButtonSpin = spin;
 		actButtonSpinLongPress = null; actButtonSpinLongPress = longPress;
 		actChangeBet = null; actChangeBet = changeBet;
-		actBuuttonLvUpStart = null; actBuuttonLvUpStart = buttonLvUpStart;
+		actButtonLvUpStart = null; actButtonLvUpStart = buttonLvUpStart;
 		actButtonJackpotPopupClose = null; actButtonJackpotPopupClose = _cbButtonJackpotPopupClose;
 	}
 

@@ -374,8 +374,8 @@ public class N002ReelControl: MonoBehaviour {
 		for (int i = 0; i < _Data.Length; i++) {
 			for (int j = 0; j < _Data [i].Length; j++) {
 				if (tfReelVertical [i].GetChild ((this.iLocationCnt [i] + 1 + j) % 5).GetComponent<N002ReelIcon> ().isReSpin() && NetworkManager.instance.gameSpinRES.result.re_spin_count > 0) {
-                    var trans = tfReelVertical[i].GetChild((this.iLocationCnt[i] + 1 + j) % 5).GetComponent<N002ReelIcon>().transform.localPosition;
-					(transform.parent).gameObject.GetComponent<N002>().SetRespinIcon (trans);
+                    var vPos = tfReelVertical[i].GetChild((this.iLocationCnt[i] + 1 + j) % 5).GetComponent<N002ReelIcon>().transform.localPosition;
+					(transform.parent).gameObject.GetComponent<N002>().SetRespinIcon (vPos);
 				}
 			}
 		}

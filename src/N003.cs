@@ -851,29 +851,29 @@ public class N003 : MonoBehaviour {
         // The count is split into tens and units for the two digit objects. For example, 12 shows
         // "Free_L_01" and "Free_L_02". Counts of 100 or more give a tens digit with no matching
         // child, and that digit is left blank.
-        int num1 = iFreeSpinSu / 10;
-        int num2 = iFreeSpinSu % 10;
+        int n1 = iFreeSpinSu / 10;
+        int n2 = iFreeSpinSu % 10;
 
-        GameObject go1 = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Left").gameObject;
-        GameObject go2 = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Right").gameObject;
+        GameObject goL = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Left").gameObject;
+        GameObject goR = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Right").gameObject;
 
-        for (int i = 0; i < go1.transform.childCount; i++)
+        for (int i = 0; i < goL.transform.childCount; i++)
         {
-            go1.transform.GetChild(i).gameObject.SetActive(false);
+            goL.transform.GetChild(i).gameObject.SetActive(false);
         }
-        for (int i = 0; i < go2.transform.childCount; i++)
+        for (int i = 0; i < goR.transform.childCount; i++)
         {
-            go2.transform.GetChild(i).gameObject.SetActive(false);
+            goR.transform.GetChild(i).gameObject.SetActive(false);
         }
 
         // A missing child is skipped, so an out-of-range digit shows nothing instead of throwing.
-        if (go1.transform.FindChild("Free_L_0" + num1) != null)
+        if (goL.transform.FindChild("Free_L_0" + n1) != null)
         {
-            go1.transform.FindChild("Free_L_0" + num1).gameObject.SetActive(true);
+            goL.transform.FindChild("Free_L_0" + n1).gameObject.SetActive(true);
         }
-        if (go2.transform.FindChild("Free_L_0" + num2) != null)
+        if (goR.transform.FindChild("Free_L_0" + n2) != null)
         {
-            go2.transform.FindChild("Free_L_0" + num2).gameObject.SetActive(true);
+            goR.transform.FindChild("Free_L_0" + n2).gameObject.SetActive(true);
         }
     }
 
@@ -883,28 +883,28 @@ public class N003 : MonoBehaviour {
     /// </summary>
     void SetReSpinNumber()
     {
-        int num1 = iReSpinsu / 10;
-        int num2 = iReSpinsu % 10;
+        int n1 = iReSpinsu / 10;
+        int n2 = iReSpinsu % 10;
 
-        GameObject go1 = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Left").gameObject;
-        GameObject go2 = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Right").gameObject;
+        GameObject goL = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Left").gameObject;
+        GameObject goR = GameManager.instance.goButtonSpin[2].transform.FindChild("Number_Right").gameObject;
 
-        for (int i = 0; i < go1.transform.childCount; i++)
+        for (int i = 0; i < goL.transform.childCount; i++)
         {
-            go1.transform.GetChild(i).gameObject.SetActive(false);
+            goL.transform.GetChild(i).gameObject.SetActive(false);
         }
-        for (int i = 0; i < go2.transform.childCount; i++)
+        for (int i = 0; i < goR.transform.childCount; i++)
         {
-            go2.transform.GetChild(i).gameObject.SetActive(false);
+            goR.transform.GetChild(i).gameObject.SetActive(false);
         }
 
-        if (go1.transform.FindChild("Free_L_0" + num1) != null)
+        if (goL.transform.FindChild("Free_L_0" + n1) != null)
         {
-            go1.transform.FindChild("Free_L_0" + num1).gameObject.SetActive(true);
+            goL.transform.FindChild("Free_L_0" + n1).gameObject.SetActive(true);
         }
-        if (go2.transform.FindChild("Free_L_0" + num2) != null)
+        if (goR.transform.FindChild("Free_L_0" + n2) != null)
         {
-            go2.transform.FindChild("Free_L_0" + num2).gameObject.SetActive(true);
+            goR.transform.FindChild("Free_L_0" + n2).gameObject.SetActive(true);
         }
     }
 
@@ -1041,19 +1041,19 @@ public class N003 : MonoBehaviour {
         }
         else
         {
-            var betTemp = false;
+            var _betCheck = false;
             for (int k = 0; k < NetworkManager.instance.gameBetRES.betInfo.Length; k++)
             {
                 // Affordability is checked as bet times iPayLines, which matches how UpdateTextBet
                 // works out iTotalBet.
                 if (GameManager.instance.dmCredit >= (NetworkManager.instance.gameBetRES.betInfo[k].bet * iPayLines))
                 {
-                    betTemp = true;
+                    _betCheck = true;
                     GameManager.instance.ChangeBetMoney(NetworkManager.instance.gameBetRES.betInfo[k].bet);
                 }
             }
 
-            if (!betTemp)
+            if (!_betCheck)
             {
                 GameManager.instance.cbButtonPopupCashShop();
             }

@@ -62,7 +62,7 @@ public class NetworkManager : MonoBehaviour {
 	public LoginRES loginRES;
 	public GameSpinRES gameSpinRES;
 	public FACEBOOK_INVITE_BONUS_RES m_FACEBOOK_INVITE_BONUS_RES;
-	private PingRES PingRES;
+	private PingRES pingRES;
 	private NetBase res;
 	private Bonus_Collect_Now bonusRES;
 	public ExpRES expRES;
@@ -677,16 +677,16 @@ public class NetworkManager : MonoBehaviour {
 				break;
 
 			case NET_STATE.NS_JACKPOT_PING_RES:
-				GetJson<PingRES>(ref(PingRES), strWWWText2);
+				GetJson<PingRES>(ref(pingRES), strWWWText2);
 
 				netJackpotPingState = NET_STATE.NS_NONE;
 				fPingTimeDelay = fPingTimeDelayMax;
 
-				if(PingRES.error == null)
+				if(pingRES.error == null)
 				{
-					GameManager.instance.SetJackpotInfo(PingRES.jackpot_info);
-					GameManager.instance.SetDailyBonusInfo(PingRES.tbl_user);
-					TournamentScript.instance.TournamentInfoRenew(PingRES.tournament);
+					GameManager.instance.SetJackpotInfo(pingRES.jackpot_info);
+					GameManager.instance.SetDailyBonusInfo(pingRES.tbl_user);
+					TournamentScript.instance.TournamentInfoRenew(pingRES.tournament);
 				}
 				break;
 			case NET_STATE.NS_ERROR:
@@ -823,16 +823,16 @@ public class NetworkManager : MonoBehaviour {
 			list.RemoveAt(0);
 			netState = NET_STATE.NS_NONE;
 			
-			FBData friendDate = new FBData();
-			GetJson<FBData>(ref(friendDate), result.Text);
+			FBData friendData = new FBData();
+			GetJson<FBData>(ref(friendData), result.Text);
 
 			strFB_FriendsIDs = string.Empty;
 			
-			for(int i=0; i<friendDate.data.Length; i++)
+			for(int i=0; i<friendData.data.Length; i++)
 			{
 				if(i > 0)
 					strFB_FriendsIDs += ":";
-				strFB_FriendsIDs = strFB_FriendsIDs + "FB:" + friendDate.data[i].id;
+				strFB_FriendsIDs = strFB_FriendsIDs + "FB:" + friendData.data[i].id;
 			}
 		} 
 	}

@@ -69,25 +69,25 @@ public class Popup_Bet : MonoBehaviour
 
 			string _rating = NetworkManager.instance.gameBetRES.betInfo[i].rating;
 			GameObject _goText = goBtn_Bet[i].transform.FindChild("Text").gameObject;
-			int _gradent = 1;
+			int _gradient = 1;
 
 			#region Set Color
 			// "Low" uses Gradient_3, "Mid" Gradient_2, any other rating Gradient_1.
 			if(_rating.Equals("Low")) 
 			{
-				_gradent = 3;
+				_gradient = 3;
 			}
 			else if(_rating.Equals("Mid")) 
 			{
-				_gradent = 2;
+				_gradient = 2;
 			}
 			else 
 			{
-				_gradent = 1;
+				_gradient = 1;
 			}
 			
-			Color32 _top = _goText.transform.FindChild("Gradient_" + _gradent.ToString()).gameObject.GetComponent<Gradient>().GetTopColor();
-			Color32 _bottom = _goText.transform.FindChild("Gradient_" + _gradent.ToString()).gameObject.GetComponent<Gradient>().GetBtmColor();
+			Color32 _top = _goText.transform.FindChild("Gradient_" + _gradient.ToString()).gameObject.GetComponent<Gradient>().GetTopColor();
+			Color32 _bottom = _goText.transform.FindChild("Gradient_" + _gradient.ToString()).gameObject.GetComponent<Gradient>().GetBtmColor();
 			
 			_goText.GetComponent<Gradient>().SetColor( _top , _bottom );
 			#endregion 
